@@ -9,6 +9,10 @@ public class BatScript : MonoBehaviour {
     public GameObject videoButton;
     public GameObject moreGamesButton;
 
+    void Start() {
+        ShowBat(GameDataManager.Instance.highScoreReached);
+    }
+
     void OnEnable() {
         RewardedVideoScript.RewardedVideoStarted += RewardedVideoStarted;
     }

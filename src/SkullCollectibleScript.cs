@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SkullCollectibleScript : MonoBehaviour {
+
+    /// <summary>
+    /// Puts the skull back in its pool.
+    /// </summary>
+    public void KillCollectible() {
+        gameObject.SetActive(false);
+    }
+}
