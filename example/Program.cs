@@ -1,0 +1,106 @@
+// The host's part: starts the game at LoadingScene, takes the player's input as lines on stdin
+// and prints the screen as text after each line. The prefs live in ~/.spike-runner (or in the
+// folder that SPIKE_RUNNER_DATA names).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using QUADETRA.QUADETRANative;
+
+public static class Program
+{
+    public static void Main()
+    {
+        string data = Environment.GetEnvironmentVariable("SPIKE_RUNNER_DATA")
+            ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".spike-runner");
+        Host.Reset(data);
+        Scenes.Register();
+        Host.LoadScene("LoadingScene");
+        Console.WriteLine(Screen());
+
+        string line;
+        while (!Host.HasQuit && (line = Console.ReadLine()) != null)
+        {
+            if (line.Trim().Length == 0) continue;
+            Console.WriteLine("> " + line);
+            string error = Command(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries));
+            if (error != null) Console.WriteLine("! " + error);
+            Console.WriteLine(Screen());
+        }
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>Runs one input line; returns why it was skipped, or null.</summary>
+    public static string Command(string[] words)
+    {
+        float[] n = new float[words.Length];
+        for (int i = 1; i < words.Length; i++) float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[i]);
+        switch (words[0])
+        {
+            case "wait": Host.Run(n.Length > 1 ? n[1] : 1); return null;
+            case "tap":
+                if (words.Length >= 3) Host.Tap(n[1], n[2]);
+                else Host.Tap(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+                return null;
+            case "drag":
+                if (words.Length < 3) return "drag needs X1 X2";
+                Host.Drag(n[1], n[2], UnityEngine.Screen.height / 2f + 200);
+                return null;
+            case "back": Host.Back(); return null;
+            case "press":
+                if (words.Length < 2 || !Host.Press(words[1])) return "no active button " + (words.Length < 2 ? "" : words[1]);
+                Host.Frame();
+                return null;
+            case "answer":
+                DialogManager dialog = UnityEngine.Object.FindObjectOfType<DialogManager>();
+                if (dialog == null || !dialog.IsOpen || words.Length < 2) return "no dialog to answer";
+                dialog.Answer((int)n[1]);
+                if (!Host.HasQuit) Host.Frame();
+                return null;
+            case "pause": Host.Pause(true); return null;
+            case "resume": Host.Pause(false); Host.Frame(); return null;
+            case "offline": Application.internetReachability = NetworkReachability.NotReachable; return null;
+            case "online": Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; return null;
+        }
+        return "unknown command " + words[0];
+    }
+
+    /// <summary>The screen as text: the scene, an open dialog or ad, each visible Text and button.</summary>
+    public static string Screen()
+    {
+        List<string> lines = new List<string>();
+        lines.Add("== " + (Host.HasQuit ? "quit" : Host.Scene) + " ==");
+        DialogManager dialog = UnityEngine.Object.FindObjectOfType<DialogManager>();
+        if (dialog != null && dialog.IsOpen)
+            lines.Add("dialog: " + dialog.title + " - " + dialog.message + " [" + string.Join("] [", dialog.buttons) + "]");
+        if (AdsManager.Instance.AdIsShowing()) lines.Add("ad: " + AdsManager.Instance.Showing);
+        if (Time.timeScale == 0) lines.Add("(time stopped)");
+
+        List<string> buttons = new List<string>();
+        foreach (GameObject go in Host.Objects)
+        {
+            if (!go.activeInHierarchy) continue;
+            Vector3 at = go.transform.position;
+            Text text = go.GetComponent<Text>();
+            if (text != null && Mathf.Abs(at.x) <= UnityEngine.Screen.width / 2f)
+            {
+                SpikeSwipeScript skin = go.transform.parent == null ? null : go.transform.parent.GetComponent<SpikeSwipeScript>();
+                lines.Add(go.name + ": " + text.text.Replace("\n", " ") + (at.x != 0 ? " @" + at.x : "") + (skin != null && skin.isLocked ? " [locked]" : ""));
+            }
+            if (go.GetComponent<Button>() != null) buttons.Add(go.name);
+            if (go.GetComponent<RectTransform>() != null && go.name == "LoadingBar")
+                lines.Add("LoadingBar: " + Mathf.RoundToInt(go.GetComponent<RectTransform>().sizeDelta.x) + " of 688");
+            if (go.name.EndsWith("SkinSign") && go.transform.rotation.eulerAngles.x <= 5) lines.Add(go.name + " unfolded");
+            if (go.tag == "MainSpike") lines.Add("runner at " + at);
+            if (go.tag.StartsWith("Obsticle") && go.name != "ObsticleManager" || go.tag.StartsWith("Collectible"))
+                lines.Add("  " + go.name + " at " + at);
+            Animator animator = go.GetComponent<Animator>();
+            if (animator != null && animator.triggers.Count > 0 && (go.name == "Banner" || go.name == "TutorialContainer" || go.name == "HighScorePopUp" || go.name == "Head"))
+                lines.Add(go.name + " animation: " + animator.triggers[animator.triggers.Count - 1]);
+        }
+        lines.Add("buttons: " + string.Join(", ", buttons));
+        return string.Join("\n", lines);
+    }
+}
