@@ -154,7 +154,7 @@ public static class Scenes
         manager.vcGateIds = new[] { 15, 16, 17, 25 };
         manager.vc2GateIds = new[] { 22, 23 };
         manager.pauseLayer = pauseLayer;
-        manager.obsticleSpike = Piece("Spike", "Obsticle", new Vector2(60, 150), new Vector2(50, 150));
+        manager.obsticleSpike = Piece("Spike", "Obsticle", new Vector2(60, 150), new Vector2(30, 150));
         manager.obsticleSpike.AddComponent<ObsticleSpikeScript>();
         manager.obsticleSpikeBall = Piece("SpikeBall", "ObsticleSpikeBall", new Vector2(120, 120), new Vector2(120, 120));
         manager.obsticleSpikeBall.AddComponent<ObsticleSpikeBallScript>();
@@ -181,10 +181,10 @@ public static class Scenes
         foreach (string sound in new[] { "jumpSFX", "footstepsSFX", "hitSpikeSFX", "wallTouchSFX", "newHighScoreSFX" })
             Set(movement, sound, runner.AddComponent<AudioSource>());
         movement.dirt = Piece("Dirt", "Untagged", new Vector2(100, 40), Vector2.zero);
-        movement.jumpHeight = 300;
+        movement.jumpHeight = 400;
         runner.AddComponent<Animator>();
         BoxCollider2D runnerCollider = runner.AddComponent<BoxCollider2D>();
-        runnerCollider.size = new Vector2(80, 160);
+        runnerCollider.size = new Vector2(60, 160);
         runnerCollider.isTrigger = true;
         ReSkinAnimation reSkin = runner.AddComponent<ReSkinAnimation>();
         reSkin.skinSprites = heads;

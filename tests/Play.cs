@@ -1,5 +1,6 @@
 // Helpers that start the game as the example does, in a temporary prefs folder of the test's own.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -49,5 +50,45 @@ public static class Play
     {
         GameObject go = Host.Objects.Find(o => o.name == name);
         return go != null && go.activeInHierarchy;
+    }
+}
+
+public static class Run
+{
+    public static GameObject Runner { get { return GameObject.FindGameObjectWithTag("MainSpike"); } }
+
+    /// <summary>Every tier of the scene's ObsticleManager draws from these layout ids only.</summary>
+    public static ObsticleManager Gates(params int[] ids)
+    {
+        ObsticleManager manager = GameObject.FindGameObjectWithTag("ObsticleManager").GetComponent<ObsticleManager>();
+        manager.veryEasyGateIds = manager.easyGateIds = manager.mediumGateIds = manager.hardGateIds = manager.veryHardGateIds = ids;
+        manager.rareMediumGateIds = manager.rareHardGateIds = manager.vcGateIds = manager.vc2GateIds = ids;
+        return manager;
+    }
+
+    public static int Score { get { return int.Parse(Play.Text("ScoreLabel")); } }
+
+    /// <summary>Runs frames until the condition holds or the seconds are up.</summary>
+    public static bool Until(System.Func<bool> condition, float seconds)
+    {
+        for (int i = 0; i < seconds * 60; i++)
+        {
+            if (condition()) return true;
+            Host.Frame();
+        }
+        return condition();
+    }
+
+    /// <summary>Puts the first active object with that tag onto the runner, as if the runner ran into it.</summary>
+    public static void Touch(string tag)
+    {
+        GameObject target = Host.Objects.Find(o => o.tag == tag && o.activeInHierarchy);
+        target.transform.position = Runner.transform.position;
+        Host.Frame();
+    }
+
+    public static List<GameObject> Active(string tag)
+    {
+        return Host.Objects.FindAll(o => o.tag == tag && o.activeInHierarchy);
     }
 }
