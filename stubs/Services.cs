@@ -70,6 +70,11 @@ public class GameServices : SyncObject<GameServices>
 {
     readonly Dictionary<AndroidLeaderboards, int> best = new Dictionary<AndroidLeaderboards, int>();
 
+    public GameServices()
+    {
+        Host.Resetting += best.Clear;
+    }
+
     public void PostScore(int score, AndroidLeaderboards board)
     {
         if (!best.ContainsKey(board) || best[board] < score) best[board] = score;
