@@ -48,7 +48,7 @@ public static class Program
                 if (words.Length < 3) return "drag needs X1 X2";
                 Host.Drag(n[1], n[2], UnityEngine.Screen.height / 2f + 200);
                 return null;
-            case "back": Host.Back(); return null;
+            case "back": Host.Back(); Host.Frame(); return null;
             case "press":
                 if (words.Length < 2 || !Host.Press(words[1])) return "no active button " + (words.Length < 2 ? "" : words[1]);
                 Host.Frame();
@@ -72,9 +72,14 @@ public static class Program
     {
         List<string> lines = new List<string>();
         lines.Add("== " + (Host.HasQuit ? "quit" : Host.Scene) + " ==");
+        if (Host.HasQuit) return lines[0];
         DialogManager dialog = UnityEngine.Object.FindObjectOfType<DialogManager>();
         if (dialog != null && dialog.IsOpen)
-            lines.Add("dialog: " + dialog.title + " - " + dialog.message + " [" + string.Join("] [", dialog.buttons) + "]");
+        {
+            string answers = "";
+            for (int i = 0; i < dialog.buttons.Length; i++) answers += " [" + i + " " + dialog.buttons[i] + "]";
+            lines.Add("dialog: " + dialog.title + " - " + dialog.message + answers);
+        }
         if (AdsManager.Instance.AdIsShowing()) lines.Add("ad: " + AdsManager.Instance.Showing);
         if (Time.timeScale == 0) lines.Add("(time stopped)");
 
@@ -87,13 +92,15 @@ public static class Program
             if (text != null && Mathf.Abs(at.x) <= UnityEngine.Screen.width / 2f)
             {
                 SpikeSwipeScript skin = go.transform.parent == null ? null : go.transform.parent.GetComponent<SpikeSwipeScript>();
-                lines.Add(go.name + ": " + text.text.Replace("\n", " ") + (at.x != 0 ? " @" + at.x : "") + (skin != null && skin.isLocked ? " [locked]" : ""));
+                lines.Add(go.name + ": " + text.text.Replace("\n", " ") + (at.x != 0 ? " @" + at.x : "") + (skin != null && skin.isLocked ? " [locked]" : "")
+                    + (go.name == "SkullLabel" ? (text.color == Color.white ? " (white)" : " (black)") : ""));
             }
             if (go.GetComponent<Button>() != null) buttons.Add(go.name);
             if (go.GetComponent<RectTransform>() != null && go.name == "LoadingBar")
                 lines.Add("LoadingBar: " + Mathf.RoundToInt(go.GetComponent<RectTransform>().sizeDelta.x) + " of 688");
             if (go.name.EndsWith("SkinSign") && go.transform.rotation.eulerAngles.x <= 5) lines.Add(go.name + " unfolded");
             if (go.tag == "MainSpike") lines.Add("runner at " + at);
+            if (go.tag == "BackgroundHelper" && go.GetComponent<AudioSource>().clip != null) lines.Add("music: " + go.GetComponent<AudioSource>().clip.name);
             if (go.tag.StartsWith("Obsticle") && go.name != "ObsticleManager" || go.tag.StartsWith("Collectible"))
                 lines.Add("  " + go.name + " at " + at);
             Animator animator = go.GetComponent<Animator>();

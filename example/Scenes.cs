@@ -134,12 +134,6 @@ public static class Scenes
         score.gameObject.AddComponent<Animator>();
         SkullCounter(false);
 
-        GameObject pauseLayer = Make("PauseLayer", null, 0, 0);
-        PauseScript pause = pauseLayer.AddComponent<PauseScript>();
-        pause.pauseScreen = Make("PauseScreen", pauseLayer.transform, 0, 0);
-        pause.pauseText = Label("PauseText", pause.pauseScreen.transform, "", 0, 0);
-        pause.pauseScreen.SetActive(false);
-
         GameObject managerObject = Make("ObsticleManager", null, 0, 0, "ObsticleManager");
         ObsticleManager manager = managerObject.AddComponent<ObsticleManager>();
         foreach (string sound in new[] { "DoubleJumpSound", "CreeperSound", "SawMillSound", "SpikeAppearSound", "WreckingballSound" })
@@ -153,7 +147,6 @@ public static class Scenes
         manager.rareHardGateIds = new[] { 13, 24 };
         manager.vcGateIds = new[] { 15, 16, 17, 25 };
         manager.vc2GateIds = new[] { 22, 23 };
-        manager.pauseLayer = pauseLayer;
         manager.obsticleSpike = Piece("Spike", "Obsticle", new Vector2(60, 150), new Vector2(30, 150));
         manager.obsticleSpike.AddComponent<ObsticleSpikeScript>();
         manager.obsticleSpikeBall = Piece("SpikeBall", "ObsticleSpikeBall", new Vector2(120, 120), new Vector2(120, 120));
@@ -201,6 +194,14 @@ public static class Scenes
         headCollider.isTrigger = true;
         head.AddComponent<SpriteRenderer>();
         Make("Body", runner.transform, 0, 0).AddComponent<Animator>();
+
+        // After the runner, so the tap that ends a pause is not also a jump.
+        GameObject pauseLayer = Make("PauseLayer", null, 0, 0);
+        PauseScript pause = pauseLayer.AddComponent<PauseScript>();
+        pause.pauseScreen = Make("PauseScreen", pauseLayer.transform, 0, 0);
+        pause.pauseText = Label("PauseText", pause.pauseScreen.transform, "", 0, 0);
+        pause.pauseScreen.SetActive(false);
+        manager.pauseLayer = pauseLayer;
     }
 
     static void GameOver()
