@@ -15,16 +15,14 @@ public class ObsticleSpikeScript : MonoBehaviour {
         lowering = false;
         slotY = transform.position.y;
         targetY = slotY + height;
-        GetComponent<BoxCollider2D>().enabled = true;
     }
 
     /// <summary>
-    /// A lowering spike no longer hurts, and goes back to the pool once it is in its slot.
+    /// Goes back to the pool once it is down in its slot.
     /// </summary>
     public void LowerSpikes() {
         lowering = true;
         targetY = slotY;
-        GetComponent<BoxCollider2D>().enabled = false;
     }
 
     void Update() {

@@ -15,7 +15,6 @@ public class ObsticleZubastikScript : MonoBehaviour {
         this.speed = speed;
         farEdge = Mathf.Abs(start.x);
         transform.position = start;
-        transform.localScale = new Vector3(direction, 1, 1);
     }
 
     void Update() {

@@ -84,8 +84,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -95,7 +93,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return transformComponent; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return selfActive; } }
 
         public bool activeInHierarchy
@@ -267,7 +264,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return local; } set { local = value; } }
         public Quaternion rotation { get { return rot; } set { rot = value; } }
         public Vector3 localScale { get { return scale; } set { scale = value; } }
-        public int childCount { get { return children.Count; } }
 
         public Vector3 position
         {

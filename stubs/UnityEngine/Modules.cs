@@ -49,15 +49,8 @@ namespace UnityEngine
             return values.TryGetValue(key, out v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
         }
 
-        public static string GetString(string key, string defaultValue = "")
-        {
-            string v;
-            return values.TryGetValue(key, out v) ? v : defaultValue;
-        }
-
         public static void SetInt(string key, int value) { values[key] = value.ToString(CultureInfo.InvariantCulture); }
         public static void SetFloat(string key, float value) { values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
-        public static void SetString(string key, string value) { values[key] = value; }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
 
         public static void Save()
@@ -125,7 +118,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { triggers.Add(name); }
         public void SetTrigger(int id) { triggers.Add(names[id]); }
-        public void SetBool(string name, bool value) { bools[name] = value; }
         public void SetBool(int id, bool value) { bools[names[id]] = value; }
     }
 
