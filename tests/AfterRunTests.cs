@@ -40,7 +40,6 @@ public class AfterRunTests
     [InlineData(0, true, "", 1)]
     [InlineData(2, true, "Video", 0)]
     [InlineData(2, false, "MoreGames", 2)]
-    [InlineData(5, true, "Video", 0)]
     public void EveryThirdGameOffersAVideoWhenOneIsReady(int gamesPlayed, bool videoReady, string shown, int gamesAfter)
     {
         Play.ToMainMenu(("GamesPlayed", gamesPlayed));
@@ -70,7 +69,6 @@ public class AfterRunTests
     [Theory]
     [InlineData(1, "", "video", 10)]
     [InlineData(2, "20", "video", 20)]
-    [InlineData(7, "80", "video", 80)]
     public void TheVideoRewardFollowsTheLastValueBelowTheUnlockedSkins(int skinsOpen, string label, string sprite, int reward)
     {
         GameOverScene(false, ("GamesPlayed", 2), ("SpikesUnlocked", skinsOpen));

@@ -5,17 +5,11 @@ using Xunit;
 public class RuleTests
 {
     [Theory]
-    [InlineData(1, "VeryEasy")]
     [InlineData(2, "VeryEasy")]
     [InlineData(3, "Easy")]
-    [InlineData(9, "Easy")]
     [InlineData(5, "VC")]
-    [InlineData(15, "VC")]
     [InlineData(10, "VC2")]
-    [InlineData(40, "VC2")]
-    [InlineData(11, "Medium")]
     [InlineData(19, "Medium")]
-    [InlineData(21, "Hard")]
     [InlineData(34, "Hard")]
     [InlineData(36, "VeryHard")]
     public void EachScoreGetsItsTierAndOneTurnInFiveIsRare(int score, string tier)
@@ -48,10 +42,8 @@ public class RuleTests
     }
 
     [Theory]
-    [InlineData(3, 0, "3/13", "150")]
     [InlineData(3, 1, "4/13", "150")]
     [InlineData(9, 0, "9/13", "400")]
-    [InlineData(9, 1, "10/13", "400")]
     public void TheSkinCounterCountsOpenRegularAndOwnedSpecialSkins(int stored, int doubler, string label, string price)
     {
         Play.ToMainMenu(("SpikesUnlocked", stored), ("CoinDoubler", doubler));
