@@ -272,6 +272,7 @@ public class SpikeSelectionScript : MonoBehaviour {
       gameObject.GetComponent<AudioSource>().Play();
     }
 
+    SpikeUnlockNow();
     MyPrefsBackup.Backup();
   }
 
@@ -293,6 +294,7 @@ public class SpikeSelectionScript : MonoBehaviour {
       gameObject.GetComponent<AudioSource>().Play();
     }
 
+    SpikeUnlockNow();
     MyPrefsBackup.Backup();
   }
 
@@ -315,6 +317,7 @@ public class SpikeSelectionScript : MonoBehaviour {
       gameObject.GetComponent<AudioSource>().Play();
     }
 
+    SpikeUnlockNow();
     MyPrefsBackup.Backup();
   }
 
@@ -337,6 +340,7 @@ public class SpikeSelectionScript : MonoBehaviour {
       gameObject.GetComponent<AudioSource>().Play();
     }
 
+    SpikeUnlockNow();
     MyPrefsBackup.Backup();
   }
 
@@ -493,6 +497,9 @@ public class SpikeSelectionScript : MonoBehaviour {
 
     for (int i = 0; i < spikesOpen; i++)
       skinIndexes.Add(i);
+
+    if (allSpikesUnlocked)
+      skinIndexes.Add(spikesOpen);
 
     // The continue index is the random slot, so the random carousel entry plays the start
     // animation whatever skin was drawn.

@@ -67,6 +67,11 @@ public class StoreScript : MonoBehaviour {
                         ExtendedPlayerPrefs.SetInt("ImRich", 1);
                         break;
                     case IAPProductEnum.UnlockAll:
+                        Cockpit.AdsFreeAcquired();
+                        ExtendedPlayerPrefs.SetInt("CoinDoubler", 1);
+                        ExtendedPlayerPrefs.SetInt("SpecialMusic", 1);
+                        ExtendedPlayerPrefs.SetInt("Revenant", 1);
+                        ExtendedPlayerPrefs.SetInt("ImRich", 1);
                         ExtendedPlayerPrefs.SetBool("AllUnlocked", true);
                         break;
                 }

@@ -85,6 +85,12 @@ public class MenuTests
         Assert.Equal(0, GameDataManager.Instance.startSkinIndex);
         Assert.False(GameDataManager.Instance.secodLifeAvailable);
         Assert.Equal("music-1", GameObject.FindGameObjectWithTag("BackgroundHelper").GetComponent<AudioSource>().clip.name);
+
+        // With every regular skin open, the last one is in the draw too: seed 8 draws the ninth of nine.
+        Play.ToMainMenu(("LastUsedSkinIndex", -5), ("AllUnlocked", 1));
+        Random.InitState(8);
+        Assert.True(Host.Press("Play"));
+        Assert.Equal(8, GameDataManager.Instance.startSkinIndex);
     }
 
     [Fact]
@@ -135,7 +141,12 @@ public class MenuTests
         Assert.Equal(1, PlayerPrefs.GetInt("CoinDoubler"));
         Assert.Equal("100", Play.Text("SkullLabel"));
         Assert.Contains("CoinDoubler\t1", File.ReadAllText(Path.Combine(folder, "prefs-backup.txt")));
-        Assert.Equal("MainMenuScene", Host.Scene);
+        Assert.Equal("COIN DOUBLER", Centred().GetComponentInChildren<Text>().text);
+        Assert.Equal("2/13", Play.Text("SkinCounterLabel"));
+
+        Assert.True(Host.Press("Play"));
+        Host.Frame();
+        Assert.Equal("GameScene", Host.Scene);
     }
 
     [Fact]
@@ -241,5 +252,12 @@ public class MenuTests
         Assert.False(Centred().isLocked);
         Assert.Equal("2/13", Play.Text("SkinCounterLabel"));
         Assert.Equal("0", Play.Text("SkullLabel"));
+
+        // Owned unlock-all restores all that its purchase gives.
+        IAP.SetPaidForTest(IAPProductEnum.UnlockAll);
+        Assert.True(Host.Press("Restore"));
+        Assert.Equal("13/13", Play.Text("SkinCounterLabel"));
+        Assert.Equal(1, PlayerPrefs.GetInt("ImRich"));
+        Assert.True(QUADETRA.QUADETRACockpit.Cockpit.AdsFree);
     }
 }
