@@ -32,11 +32,21 @@ public static class Program
         PlayerPrefs.Save();
     }
 
+    static bool paused;
+    static int sharesShown;
+
     /// <summary>Runs one input line; returns why it was skipped, or null.</summary>
     public static string Command(string[] words)
     {
         float[] n = new float[words.Length];
         for (int i = 1; i < words.Length; i++) float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[i]);
+        DialogManager dialog = UnityEngine.Object.FindObjectOfType<DialogManager>();
+        if (paused && words[0] != "resume") return "the app is in the background until resume";
+        if (words[0] == "tap" || words[0] == "drag" || words[0] == "press")
+        {
+            if (dialog != null && dialog.IsOpen) return "the dialog takes the touch";
+            if (AdsManager.Instance.AdIsShowing()) return "the ad takes the touch";
+        }
         switch (words[0])
         {
             case "wait": Host.Run(n.Length > 1 ? n[1] : 1); return null;
@@ -54,13 +64,13 @@ public static class Program
                 Host.Frame();
                 return null;
             case "answer":
-                DialogManager dialog = UnityEngine.Object.FindObjectOfType<DialogManager>();
                 if (dialog == null || !dialog.IsOpen || words.Length < 2) return "no dialog to answer";
+                if (n[1] < 0 || n[1] >= dialog.buttons.Length) return "the dialog has no button " + words[1];
                 dialog.Answer((int)n[1]);
                 if (!Host.HasQuit) Host.Frame();
                 return null;
-            case "pause": Host.Pause(true); return null;
-            case "resume": Host.Pause(false); Host.Frame(); return null;
+            case "pause": paused = true; Host.Pause(true); return null;
+            case "resume": paused = false; Host.Pause(false); Host.Frame(); return null;
             case "offline": Application.internetReachability = NetworkReachability.NotReachable; return null;
             case "online": Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; return null;
         }
@@ -81,6 +91,12 @@ public static class Program
             lines.Add("dialog: " + dialog.title + " - " + dialog.message + answers);
         }
         if (AdsManager.Instance.AdIsShowing()) lines.Add("ad: " + AdsManager.Instance.Showing);
+        for (List<KeyValuePair<string, object[]>> started = AndroidJavaClass.currentActivity.calls; sharesShown < started.Count; sharesShown++)
+        {
+            AndroidJavaObject intent = (AndroidJavaObject)started[sharesShown].Value[0];
+            lines.Add("share: " + intent.calls.Find(c => c.Key == "putExtra").Value[1].ToString().Replace("\n", " "));
+        }
+        if (paused) lines.Add("(in the background)");
         if (Time.timeScale == 0) lines.Add("(time stopped)");
 
         List<string> buttons = new List<string>();

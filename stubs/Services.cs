@@ -44,8 +44,10 @@ public class AdsManager : SyncObject<AdsManager>
 
     public bool HasRewardedVideo() { return rewardedVideoReady; }
 
+    /// <summary>A shown video is used up: the network has no next one loaded yet.</summary>
     public void ShowRewardedVideo(Action<bool> callback)
     {
+        rewardedVideoReady = false;
         Show("rewarded video", () => callback(true));
     }
 

@@ -37,17 +37,14 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            GameObject source = original is Component ? ((Component)original).gameObject : (GameObject)original;
-            GameObject copy = Host.Copy(source);
-            return original is Component ? copy.GetComponent(original.GetType()) : copy;
+            return Host.Copy((GameObject)original);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            Object copy = Instantiate(original);
-            Transform t = copy is Component ? ((Component)copy).transform : ((GameObject)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
+            GameObject copy = (GameObject)Instantiate(original);
+            copy.transform.position = position;
+            copy.transform.rotation = rotation;
             return copy;
         }
 
@@ -55,11 +52,6 @@ namespace UnityEngine
         {
             GameObject go = target is Component ? ((Component)target).gameObject : (GameObject)target;
             go.transform.root.gameObject.keptOnLoad = true;
-        }
-
-        public static void Destroy(Object target)
-        {
-            if (target is GameObject) Host.DestroyObject((GameObject)target);
         }
 
         public static T FindObjectOfType<T>() where T : Component
@@ -141,13 +133,6 @@ namespace UnityEngine
         {
             foreach (Component c in components)
                 if (c is T) return c as T;
-            return null;
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c)) return c;
             return null;
         }
 

@@ -75,7 +75,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Console.WriteLine("[log] " + message); }
         public static void LogWarning(object message) { Console.WriteLine("[warning] " + message); }
         public static void LogError(object message) { Console.WriteLine("[error] " + message); }
     }
@@ -156,20 +155,17 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = new Vector2(1, 1);
-        public Vector2 offset;
 
         internal bool Overlaps(BoxCollider2D other)
         {
             Vector3 a = transform.position, b = other.transform.position;
             Vector3 sa = transform.localScale, sb = other.transform.localScale;
-            float ax = a.x + offset.x * sa.x, ay = a.y + offset.y * sa.y;
-            float bx = b.x + other.offset.x * sb.x, by = b.y + other.offset.y * sb.y;
-            return Mathf.Abs(ax - bx) * 2 < size.x * Mathf.Abs(sa.x) + other.size.x * Mathf.Abs(sb.x)
-                && Mathf.Abs(ay - by) * 2 < size.y * Mathf.Abs(sa.y) + other.size.y * Mathf.Abs(sb.y);
+            return Mathf.Abs(a.x - b.x) * 2 < size.x * Mathf.Abs(sa.x) + other.size.x * Mathf.Abs(sb.x)
+                && Mathf.Abs(a.y - b.y) * 2 < size.y * Mathf.Abs(sa.y) + other.size.y * Mathf.Abs(sb.y);
         }
     }
 
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     public class Rigidbody2D : Component
     {
@@ -177,9 +173,10 @@ namespace UnityEngine
         public float mass = 1f;
         public float gravityScale = 1f;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        /// <summary>Only impulses are asked for: the velocity changes at once.</summary>
+        public void AddForce(Vector2 force, ForceMode2D mode)
         {
-            velocity = velocity + force / mass * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime);
+            velocity = velocity + force / mass;
         }
     }
 
