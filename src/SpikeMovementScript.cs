@@ -638,7 +638,7 @@ public class SpikeMovementScript : MonoBehaviour {
                 transform.FindChild("Body").GetComponent<Animator>().SetTrigger(animBoom);
                 GetComponent<Animator>().enabled = false;
                 // Knocks the head backward, against the running direction, and upward.
-                transform.FindChild("Head").GetComponent<Rigidbody2D>().AddForce(new Vector2(-750 * direction, 2500), ForceMode2D.Impulse);
+                transform.FindChild("Head").GetComponent<Rigidbody2D>().AddForce(new Vector2(750 * direction, 2500), ForceMode2D.Impulse);
             }
         }
         else if (coll.gameObject.tag == "CollectibleDJ") {

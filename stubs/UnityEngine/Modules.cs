@@ -217,7 +217,7 @@ namespace UnityEngine
     }
 
     /// <summary>No Android device: keeps every call made on it.</summary>
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         public readonly string className;
         public readonly List<KeyValuePair<string, object[]>> calls = new List<KeyValuePair<string, object[]>>();
@@ -241,6 +241,9 @@ namespace UnityEngine
             if (fieldName == "currentActivity") return (T)(object)AndroidJavaClass.currentActivity;
             return default(T);
         }
+
+        /// <summary>No Java object stands behind a stand-in, so there is no reference to release.</summary>
+        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
