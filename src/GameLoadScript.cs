@@ -47,14 +47,14 @@ public class GameLoadScript : MonoBehaviour
     {
     }
 
-    void Cockpit_OnProgress (int arg1, string arg2)
+    void Cockpit_OnProgress (int progress, string arg2)
     {
         // Restarting from the bar's current width makes each new report ease on from where the bar
         // is.
         lerpTime = 0;
         startSize = loadingBar.sizeDelta;
-        // arg1 is a percentage of the full bar. For example, 50 gives 50/100 × 688 = 344 wide.
-        endSize = new Vector3(arg1 / 100f * LOADING_BAR_SIZE, loadingBar.sizeDelta.y);
+        // progress is a percentage of the full bar. For example, 50 gives 50/100 × 688 = 344 wide.
+        endSize = new Vector3(progress / 100f * LOADING_BAR_SIZE, loadingBar.sizeDelta.y);
     }
 
     void Cockpit_OnInitialized ()

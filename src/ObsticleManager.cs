@@ -822,9 +822,9 @@ public class ObsticleManager : MonoBehaviour
 				}
 			}
 
-			foreach (var XGameObject in zubasticksToDestroy)
+			foreach (var zubastikGO in zubasticksToDestroy)
 			{
-				zubastiksOnScreen.Remove(XGameObject);
+				zubastiksOnScreen.Remove(zubastikGO);
 			}
 			zubasticksToDestroy.Clear();
 		}

@@ -55,10 +55,10 @@ public class PauseScript : MonoBehaviour
         }
     }
 
-    private void InterstitialWillShow(bool obj)
+    private void InterstitialWillShow(bool willShow)
     {
         // Pauses only when the advert reports true and pausing is currently allowed.
-        if (obj && pauseEnabled)
+        if (willShow && pauseEnabled)
         {
             tapped = true;
             PauseGame();

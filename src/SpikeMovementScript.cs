@@ -221,8 +221,8 @@ public class SpikeMovementScript : MonoBehaviour {
         inputEnabled = true;
     }
 
-    private void InterstitialWillShow(bool obj) {
-        if (obj) {
+    private void InterstitialWillShow(bool willShow) {
+        if (willShow) {
             inputEnabled = false;
         }
     }

@@ -66,13 +66,13 @@ namespace UnityEngine.UI
 
             for (int i = 0; i < lines.Length; i++)
             {
-                string line_ = lines[i];
+                string line = lines[i];
 
                 // This pulls the line back by part of its added width. For example, 5 chars with 4
                 // units each at center gives (5-1)×4×0.5 = 8.
-                float lineOffset = ((line_.Length - 1) * letterOffset) * alignmentFactor;
+                float lineOffset = ((line.Length - 1) * letterOffset) * alignmentFactor;
 
-                for (int j = 0; j < line_.Length; j++)
+                for (int j = 0; j < line.Length; j++)
                 {
                     // In the triangle stream each quad has six vertices. All six get the same
                     // shift so both triangles move together.
