@@ -60,7 +60,7 @@ public class SkullCounterScript : MonoBehaviour {
 
     public void RefreshSkullLabel() {
 
-        skullLabel.text = ExtendedPlayerPrefs.GetInt("MySkullAmount", 0).ToString();
+        skullLabel.text = ExtendedPlayerPrefs.GetInt(SKULL_AMOUNT, 0).ToString();
     }
 
 

@@ -746,10 +746,8 @@ public class SpikeSelectionScript : MonoBehaviour {
       xPosition += distanceBetweenSkins;
     }
 
-    {
-      // The last carousel entry is always marked ComingSoon, overriding its regular setup.
-      spikes[spikes.Count - 1].GetComponent<SpikeSwipeScript>().SetSpikeTypeAndPrice(SpikeType.ComingSoon, string.Empty);
-    }
+    // The last carousel entry is always marked ComingSoon, overriding its regular setup.
+    spikes[spikes.Count - 1].GetComponent<SpikeSwipeScript>().SetSpikeTypeAndPrice(SpikeType.ComingSoon, string.Empty);
     HandleSwipeLabel();
   }
   //Have we bought some of the special skins?
@@ -877,8 +875,8 @@ public class SpikeSelectionScript : MonoBehaviour {
           lerpTime = 0;
         }
       }
-      // lerpAmount 0.1 finishes a snap in 10 frames. GetFirstX and GetLastX change it to fit the
-      // distance.
+      // lerpAmount 0.1 finishes a snap in 10 frames. GetFirstX and GetLastX set it to 0.05, 20
+      // frames.
       if (lerpTime < 1)
       {
         lerpTime += lerpAmount;
@@ -925,7 +923,7 @@ public class SpikeSelectionScript : MonoBehaviour {
       spikes[currentSelectedSkinIndex + leftSpikes].GetComponent<SpikeSwipeScript>().SpikeClicked();
   }
 
-  #region OVERGENERATED CODE
+  #region SNAP POSITIONS
   //Find the closest X position when swiping left
   private float GetClosestXHigh(float xCord)
   {
@@ -980,8 +978,8 @@ public class SpikeSelectionScript : MonoBehaviour {
     if (retValue > 0)
       retValue = 0;
 
-    // Scales the snap speed down in proportion to the distance covered, so longer jumps take more
-    // frames.
+    // The divisor comes to 2 whatever the distance, so a long jump takes twice the frames of a
+    // near snap.
     lerpAmount = 0.1f / ((((((-2 * distanceBetweenSkins) - (tmp)) * -1) - (tmp)) / distanceBetweenSkins));
 
     return retValue;
