@@ -1,4 +1,4 @@
-// Jobs 15 to 20: the game-over banner, the rewarded video, prefs backup, letter spacing, the
+// After the run: the game-over banner, the rewarded video, prefs backup, letter spacing, the
 // invite share and the buttons' disappear animation.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 1 to 7: loading, the carousel, starting a game, buying skins, unlock-all and the shop.
+// Loading and the menu: the carousel, starting a game, buying skins, unlock-all and the shop.
 using System.IO;
 using QUADETRA.POAIAP;
 using QUADETRA.QUADETRANative;

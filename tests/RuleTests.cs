@@ -1,4 +1,4 @@
-// Rules the jobs rest on, where a fault would hide: tiers, purchases and the skin counter.
+// Rules the game rests on, where a fault would hide: tiers, purchases and the skin counter.
 using UnityEngine;
 using Xunit;
 
